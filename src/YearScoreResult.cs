@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds one year's scoring figures.
+/// </summary>
+public class YearScoreResult
+{
+    public int Year;
+    
+    public int GoldPaid;
+    public int TotalBuilt;
+    public int DiversityCount;
+    public int ActiveCount;
+    public float Efficiency;
+    public float DiversityFactor;
+    public float EfficiencyFactor;
+    public int MaxChainLevel;      
+    public float ChainFactor;  
+    public int YearScore;
+}
