@@ -99,12 +99,12 @@ public class AdvisorsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens only during EndTurnProcess with at least one token; otherwise shows a message that
-    /// fades after 4 seconds.
+    /// Opens only in Idle, during the player's turn, with at least one token; otherwise shows a
+    /// message that fades after 4 seconds.
     /// </summary>
     public void ShowAdvisorPanel()
     {
-        if (advisorTokens > 0 && GameManager.Instance.gameState == GameState.EndTurnProcess)
+        if (advisorTokens > 0 && GameManager.Instance.gameState == GameState.Idle)
         {
             advisorsPanelContainer.SetActive(true);
             foreach (Transform child in advisorsUIContainer.transform)

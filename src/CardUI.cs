@@ -351,8 +351,8 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         if (GameManager.Instance.gameState != GameState.ViewDeck &&
             GameManager.Instance.gameState != GameState.AddACardToDeck)
         {
-            // States other than idle and toKeep are left unchanged.
-            if (Card.cardState == CardBase.CardState.toKeep)
+            // States other than idle and toDiscard are left unchanged.
+            if (Card.cardState == CardBase.CardState.toDiscard)
             {
                 transform.position = new Vector3(transform.position.x, transform.position.y - 10,
                     transform.position.z);

@@ -1,0 +1,10 @@
+public class EmpowerTileOnly : TileCommand
+{
+    public override void Execute()
+    {
+        if (tileNode == null) return;
+
+        tileNode.state = TileState.Empowered;
+        Complete();
+    }
+}
