@@ -72,7 +72,7 @@ public class TurnManager : MonoBehaviour
 
     /// <summary>
     /// Builds the starting deck: nbHouse house cards sharing one instance, then up to 10 resource
-    /// building cards.
+    /// building cards, then one card for each action.
     /// </summary>
     void GenerateCardsWithRNGManipulation(int nbHouse = 1)
     {
@@ -198,6 +198,13 @@ public class TurnManager : MonoBehaviour
             DeckManager.Instance.AddToDeck(card);
         }
 
+        foreach (var action in ActionDatabase.Instance.actions)
+        {
+            var card = ScriptableObject.CreateInstance<CardAction>();
+            card.Init(action);
+            DeckManager.Instance.AddToDeck(card);
+        }
+
         Debug.Log(
             $"[DeckInit] House + {finalPicks.Count} cards -> " +
             string.Join(", ", finalPicks.Select(b => b.buildingName))
@@ -264,6 +271,11 @@ public class TurnManager : MonoBehaviour
 
         }
 
+        // One advisor token at the start of each turn.
+        AdvisorsManager.Instance.AddAdvisorTokens();
+        AdvisorsManager.Instance.UpdateAdvisorTokenUI();
+        AdvisorsManager.Instance.CalculateAdvisorsForTurn();
+        AdvisorsManager.Instance.GenerateAdvisorsQuickPanel();
 
         GameManager.Instance.ChangeState(GameState.Idle);
     }
@@ -291,6 +303,9 @@ public class TurnManager : MonoBehaviour
 
         // houses benefits
         yield return HouseGoldGainAndAnimation();
+
+        // Advisor cooldowns count down and delayed actions fire.
+        yield return AdvisorsManager.Instance.ProcessEndTurn();
 
         // currentNumberTurn indexes turns and is not range-checked; the year's Taxes entry resets
         // it to 0.
@@ -518,9 +533,19 @@ public class TurnManager : MonoBehaviour
         };
     }
 
+    /// <summary>
+    /// The highest input level among the resource buildings producing this turn; 0 when none.
+    /// </summary>
     private int GetMaxConsumedLevelThisTurn()
     {
-        return 500;
+        return MapManager.Instance.graph.Values
+            .Where(tile => tile.buildingGameObject != null)
+            .Select(tile => tile.buildingGameObject.GetComponent<ResourceBuilding>())
+            .Where(resBuilding => resBuilding != null && resBuilding.isProducing)
+            .SelectMany(resBuilding => resBuilding.buildingData.inputResources)
+            .Select(res => res.ResourceLevel)
+            .DefaultIfEmpty(0)
+            .Max();
     }
 
     public void RegisterBuiltThisYear(BuildingBase b)
