@@ -121,6 +121,8 @@ public static class GameData
         var chart = Action("ChartNewTerritory", "Chart new territory", "In 2 turns, three new tiles appear beside the map.");
         chart.actionCoolDownName = "ChartNewTerritoryCoolDown";
         chart.coolDownForExecutingAction = 2;
+        // -1: nothing pending, so the delayed charting fires only two turns after it is chosen.
+        chart.currentCoolDown = -1;
         chart.displayNameInCoolDown = "Charting";
 
         return new List<AdvisorData>
