@@ -10,6 +10,15 @@ public class MapTests : GameTest
         StartFirstTurn();
     }
 
+    /// <summary>A Farm on CropField, a Mill beside it and a House beside the Mill, on line 0.</summary>
+    private static void BuildFlourChain()
+    {
+        PaintRow(0, TileType.CropField, TileType.Prairie, TileType.Prairie);
+        Place(DrawBuilding("Farm"), 0, 0);
+        Place(DrawBuilding("Mill"), 1, 0);
+        Place(HouseInHand(), 2, 0);
+    }
+
     [Fact]
     public void ABuildingCardGoesOntoAFittingTileAndToTheDiscardPileElseStaysInHand()
     {
@@ -30,10 +39,7 @@ public class MapTests : GameTest
     [Fact]
     public void EndTurnPaysTheFlourThatAFarmAndAMillSendToAHouse()
     {
-        PaintRow(0, TileType.CropField, TileType.Prairie, TileType.Prairie);
-        Place(DrawBuilding("Farm"), 0, 0);
-        Place(DrawBuilding("Mill"), 1, 0);
-        Place(HouseInHand(), 2, 0);
+        BuildFlourChain();
         Assert.Equal("Earns 20 G", Label(2, 0));
 
         EndTurn();
@@ -79,10 +85,7 @@ public class MapTests : GameTest
     [Fact]
     public void CursedTilesNeverProduceAndEmpoweredOnesDoubleTheGold()
     {
-        PaintRow(0, TileType.CropField, TileType.Prairie, TileType.Prairie);
-        Place(DrawBuilding("Farm"), 0, 0);
-        Place(DrawBuilding("Mill"), 1, 0);
-        Place(HouseInHand(), 2, 0);
+        BuildFlourChain();
 
         Node(1, 0).state = TileState.Empowered;
         TurnManager.Instance.RefreshAllTilesConsumption();

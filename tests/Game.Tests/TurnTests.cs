@@ -10,6 +10,14 @@ public class TurnTests : GameTest
         StartFirstTurn();
     }
 
+    /// <summary>Ends the year's last turn, the taxes turn, with that much gold.</summary>
+    private static void EndYearWithGold(int gold)
+    {
+        TurnManager.Instance.currentNumberTurn = 5;
+        GameManager.Instance.Gold = gold;
+        EndTurn();
+    }
+
     [Fact]
     public void RightClicksMarkAndUnmarkACardAndEndTurnDiscardsTheMarkedOnesAndDrawsOneMore()
     {
@@ -59,9 +67,7 @@ public class TurnTests : GameTest
     [Fact]
     public void PaidTaxesStartTheNextYearWithDoubleTaxesNoGoldAndANewHouse()
     {
-        TurnManager.Instance.currentNumberTurn = 5;
-        GameManager.Instance.Gold = 120;
-        EndTurn();
+        EndYearWithGold(120);
         Assert.Contains("taxes paid", TextAt("Canvas/EndYear/EndYearPanel/Title"));
         Assert.StartsWith("Gold: 120 / 100 G", TextAt("Canvas/EndYear/EndYearPanel/Score"));
 
@@ -81,9 +87,7 @@ public class TurnTests : GameTest
     [Fact]
     public void UnpaidTaxesEndTheGame()
     {
-        TurnManager.Instance.currentNumberTurn = 5;
-        GameManager.Instance.Gold = 99;
-        EndTurn();
+        EndYearWithGold(99);
 
         Assert.StartsWith("Game over", TextAt("Canvas/EndYear/EndYearPanel/Title"));
         Assert.DoesNotContain(At("Canvas/EndYear/EndYearPanel").transform.Cast<Transform>(), t => t.name == "Continue" && t.gameObject.activeSelf);
