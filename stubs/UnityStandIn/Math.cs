@@ -48,7 +48,11 @@ namespace UnityEngine
 
         public static Vector3 operator *(Vector3 a, float k) => new Vector3(a.x * k, a.y * k, a.z * k);
 
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).x * (a - b).x + (a - b).y * (a - b).y + (a - b).z * (a - b).z < 1e-10f;
+        public static bool operator ==(Vector3 a, Vector3 b)
+        {
+            var d = a - b;
+            return d.x * d.x + d.y * d.y + d.z * d.z < 1e-10f;
+        }
 
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 

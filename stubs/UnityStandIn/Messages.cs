@@ -88,7 +88,7 @@ namespace StandIn
                 Messages.Send(copy, "OnEnable");
                 return copy;
             }
-            var source = original is Component c ? c.gameObject : (GameObject)original;
+            var source = (GameObject)original;
             Messages.held++;
             GameObject root;
             try
@@ -103,7 +103,7 @@ namespace StandIn
                 Messages.held--;
             }
             Messages.RefreshTree(root);
-            return original is Component ? map[original] : root;
+            return root;
         }
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)

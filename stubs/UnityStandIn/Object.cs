@@ -60,14 +60,10 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            var copy = Copier.Copy(original, parent);
-            var t = copy is GameObject go ? go.transform : (copy as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return (T)copy;
+            var copy = (GameObject)Copier.Copy(original, parent);
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
+            return (T)(Object)copy;
         }
 
         public static T FindFirstObjectByType<T>() where T : Object
