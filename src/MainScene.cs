@@ -124,18 +124,11 @@ public static class MainScene
         discard.transform.localPosition = new Vector3(850f, -450f, 0f);
         CreateUI("HandCounter", canvas, typeof(TextMeshProUGUI), typeof(HandCounter));
 
-        var deckView = CreatePanel("DeckView", canvas);
-        var deckViewCards = CreateUI("Cards", deckView.transform);
-        CreateButton("Close", deckView.transform, "Close", deckManager, "HideDeckUi");
-
         deckManager.handArea = hand.transform;
         deckManager.deckArea = deckButton.transform;
         deckManager.discardArea = discard.transform;
         Inspector.Set(deckManager, "cardUIPrefab", cardPrefab);
         Inspector.Set(deckManager, "remainingCardsText", remainingCards);
-        Inspector.Set(deckManager, "deckViewPanel", deckView);
-        Inspector.Set(deckManager, "deckViewTitle", CreateText("Title", deckView.transform, ""));
-        Inspector.Set(deckManager, "deckViewContainer", deckViewCards.transform);
         Inspector.Set(deckManager, "buildingPreview", buildingPreview.GetComponent<Image>());
 
         // End turn and the action buttons
@@ -155,10 +148,18 @@ public static class MainScene
         // All buildings
         var allBuildings = CreateUI("AllBuildings", canvas, typeof(AllBuildingsPanelManager)).GetComponent<AllBuildingsPanelManager>();
         CreateButton("AllBuildingsButton", allBuildings.transform, "All buildings", allBuildings, "Display");
-        allBuildings.panel = CreatePanel("AllBuildingsPanel", allBuildings.transform);
+        allBuildings.panel = CreatePanel("AllBuildingsPanel", allBuildings.transform, true);
         foreach (var building in buildings)
             CreateText(building.buildingName, allBuildings.panel.transform, $"{building.buildingName}: {building.description}");
         CreateButton("Close", allBuildings.panel.transform, "Close", allBuildings, "Hide");
+
+        // The deck view, drawn over the hand, End turn and the action buttons
+        var deckView = CreatePanel("DeckView", canvas, true);
+        var deckViewCards = CreateUI("Cards", deckView.transform);
+        CreateButton("Close", deckView.transform, "Close", deckManager, "HideDeckUi");
+        Inspector.Set(deckManager, "deckViewPanel", deckView);
+        Inspector.Set(deckManager, "deckViewTitle", CreateText("Title", deckView.transform, ""));
+        Inspector.Set(deckManager, "deckViewContainer", deckViewCards.transform);
 
         BuildEndTurnChoice(canvas, cardPrefab);
         BuildBeginYear(canvas, cardPrefab);
@@ -166,7 +167,7 @@ public static class MainScene
 
         // Merchant
         var merchant = CreateUI("Merchant", canvas, typeof(MerchantUI)).GetComponent<MerchantUI>();
-        var shop = CreatePanel("Shop", merchant.transform);
+        var shop = CreatePanel("Shop", merchant.transform, true);
         merchant.cardUIPrefab = shopCardPrefab;
         merchant.cardToBuyPanel = CreateUI("ShopCards", shop.transform);
         CreateButton("Reroll", shop.transform, "Reroll (10 G)", merchant, "Reroll");
@@ -202,12 +203,19 @@ public static class MainScene
     }
 
     /// <summary>
-    /// A panel, hidden until its manager shows it.
+    /// A panel, hidden until its manager shows it; one that fills the screen is stretched over
+    /// the canvas and takes the pointer from all that is drawn before it.
     /// </summary>
-    private static GameObject CreatePanel(string name, Transform parent)
+    private static GameObject CreatePanel(string name, Transform parent, bool fillsScreen = false)
     {
         var panel = CreateUI(name, parent, typeof(Image));
         panel.SetActive(false);
+        if (fillsScreen)
+        {
+            var rect = (RectTransform)panel.transform;
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+        }
         return panel;
     }
 
@@ -300,7 +308,7 @@ public static class MainScene
         var button = CreateButton("AdvisorButton", canvas, "Advisors", manager, "ShowAdvisorPanel");
         manager.buttonAdvisor = button;
         manager.advisorTokensText = CreateText("Tokens", button.transform, "");
-        var panel = CreatePanel("AdvisorPanel", canvas);
+        var panel = CreatePanel("AdvisorPanel", canvas, true);
         var panels = CreateUI("Advisors", panel.transform);
         CreateButton("Close", panel.transform, "Close", manager, "ClosePanelOnClick");
         var messageBackground = CreateImage("AdvisorMessageBackground", canvas);
@@ -368,7 +376,7 @@ public static class MainScene
     private static void BuildEndTurnChoice(Transform canvas, GameObject cardPrefab)
     {
         var manager = CreateUI("EndTurnChoice", canvas, typeof(EndTurnChoiceCardManager)).GetComponent<EndTurnChoiceCardManager>();
-        var panel = CreatePanel("EndTurnChoicePanel", manager.transform);
+        var panel = CreatePanel("EndTurnChoicePanel", manager.transform, true);
         panel.AddComponent<CanvasGroup>();
         CreateText("Title", panel.transform, "Take a new card, or burn one of yours");
         Inspector.Set(manager, "Panel", panel);
@@ -383,7 +391,7 @@ public static class MainScene
     private static void BuildBeginYear(Transform canvas, GameObject cardPrefab)
     {
         var manager = CreateUI("BeginYear", canvas, typeof(BeginYearPanelManager)).GetComponent<BeginYearPanelManager>();
-        var panel = CreatePanel("BeginYearPanel", manager.transform);
+        var panel = CreatePanel("BeginYearPanel", manager.transform, true);
         manager.panel = panel;
         manager.yearText = CreateText("Year", panel.transform, "");
         manager.taxOfTheYearText = CreateText("TaxGoal", panel.transform, "");
@@ -408,7 +416,7 @@ public static class MainScene
     private static void BuildEndYear(Transform canvas)
     {
         var manager = CreateUI("EndYear", canvas, typeof(EndYearPanelManager)).GetComponent<EndYearPanelManager>();
-        var panel = CreatePanel("EndYearPanel", manager.transform);
+        var panel = CreatePanel("EndYearPanel", manager.transform, true);
         Inspector.Set(manager, "panel", panel);
         Inspector.Set(manager, "titleText", CreateText("Title", panel.transform, ""));
         Inspector.Set(manager, "scoreText", CreateText("Score", panel.transform, ""));

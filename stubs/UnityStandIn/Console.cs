@@ -180,13 +180,15 @@ namespace StandIn
         static void Look(TextWriter output)
         {
             elements.Clear();
-            foreach (var canvas in SceneComponents().OfType<Canvas>().ToList()) Look(canvas.gameObject, false, output);
+            var drawn = Drawn();
+            foreach (var canvas in SceneComponents().OfType<Canvas>().ToList()) Look(canvas.gameObject, false, drawn, output);
         }
 
-        static void Look(GameObject go, bool inElement, TextWriter output)
+        /// <summary>Numbers each element that no cover hides; lists the rest of what it shows.</summary>
+        static void Look(GameObject go, bool inElement, List<GameObject> drawn, TextWriter output)
         {
             if (!go.activeInHierarchy) return;
-            if (Actionable(go))
+            if (Actionable(go) && CoverOf(go, drawn) == null)
             {
                 elements.Add(go);
                 var button = go.GetComponent<Button>();
@@ -198,7 +200,7 @@ namespace StandIn
             {
                 output.WriteLine($"{PathOf(go)}:{Content(go)}");
             }
-            foreach (Transform child in go.transform) Look(child.gameObject, inElement, output);
+            foreach (Transform child in go.transform) Look(child.gameObject, inElement, drawn, output);
         }
 
         static void Map(TextWriter output)

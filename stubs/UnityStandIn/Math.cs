@@ -16,6 +16,8 @@ namespace UnityEngine
             this.y = y;
         }
 
+        public static Vector2 zero => new Vector2(0f, 0f);
+
         public static Vector2 one => new Vector2(1f, 1f);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);

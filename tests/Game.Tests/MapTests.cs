@@ -41,11 +41,20 @@ public class MapTests : GameTest
     {
         BuildFlourChain();
         Assert.Equal("Earns 20 G", Label(2, 0));
+        Click(DrawBuilding("Farm").gameObject);
 
         EndTurn();
 
         Assert.Equal(20, GameManager.Instance.Gold);
         Assert.Equal("20 G", TextAt("Canvas/GoldUI/GoldBar/GoldText"));
+
+        // While the choice panel waits, it covers End turn and the map.
+        PaintRow(1, TileType.CropField);
+        EndTurn();
+        ClickTile(0, 1);
+        Assert.Equal(20, GameManager.Instance.Gold);
+        Assert.Equal(0, TurnManager.Instance.currentNumberTurn);
+        Assert.Null(Node(0, 1).buildingGameObject);
     }
 
     [Fact]

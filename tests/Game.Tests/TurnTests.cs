@@ -93,6 +93,14 @@ public class TurnTests : GameTest
         Assert.DoesNotContain(At("Canvas/EndYear/EndYearPanel").transform.Cast<Transform>(), t => t.name == "Continue" && t.gameObject.activeSelf);
         Assert.Equal(GameState.EndGame, GameManager.Instance.gameState);
         Assert.Equal(1, TurnManager.Instance.year);
+
+        // The end-year panel covers End turn: the lost game cannot be played on.
+        int score = ScoreManager.Instance.runScore;
+        EndTurn();
+        Assert.Equal(GameState.EndGame, GameManager.Instance.gameState);
+        Assert.Equal(1, TurnManager.Instance.year);
+        Assert.Equal(99, GameManager.Instance.Gold);
+        Assert.Equal(score, ScoreManager.Instance.runScore);
     }
 
     [Fact]
