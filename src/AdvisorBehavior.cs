@@ -21,8 +21,6 @@ public abstract class AdvisorBehavior : MonoBehaviour
             method.Invoke(this, parameters);
             AdvisorsManager.Instance.SpendAdvisorToken();
             AdvisorsManager.Instance.UpdateAdvisorTokenUI();
-            // Token spending ignores the false result, so an action still runs with no tokens
-            // left.
             AdvisorsManager.Instance.GenerateAdvisorsCoolDown();
         }
         else

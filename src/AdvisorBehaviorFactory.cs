@@ -21,8 +21,8 @@ public class AdvisorBehaviorFactory : MonoBehaviour
     }
     
     /// <summary>
-    /// Returns null for an unknown name, and ExecuteActionAt0CoolDown calls ExecuteAction on the
-    /// result without a check.
+    /// Returns null for an unknown name, and ExecuteActionAt0CoolDown runs its delayed method on
+    /// the result without a check.
     /// </summary>
     public AdvisorBehavior GetBehavior(AdvisorData data)
     {

@@ -215,7 +215,9 @@ public class AdvisorsManager : MonoBehaviour
                 {
                     
                     // Exécuter l'action ici
-                    behaviorFactory.GetBehavior(advisor).ExecuteAction(action.actionCoolDownName);
+                    // The token was spent when the action was chosen, so the method runs directly.
+                    var behavior = behaviorFactory.GetBehavior(advisor);
+                    behavior.GetType().GetMethod(action.actionCoolDownName).Invoke(behavior, null);
                     Debug.Log("executioon de l'action " + action + " (cooldown) ");
                     // -1 marks the delayed action as done so it does not fire again next turn.
                     action.currentCoolDown = -1; // Réinitialiser le cooldown

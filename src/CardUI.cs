@@ -295,6 +295,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
                     case "switchTiles":
                         ActionManager.Instance.SetCommand(new MoveTile());
                         GameManager.Instance.ChangeState(GameState.ActionMoveTile);
+                        DeckManager.Instance.DestroyACardFromHand(this);
 
                         break;
                     case "NextCardAddToDeckIsAddToHand":

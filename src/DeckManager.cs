@@ -55,18 +55,18 @@ public class DeckManager : MonoBehaviour
 
     /// <summary>
     /// While a NextCardAddToDeckIsAddToHandCommand is pending, the card goes to the hand instead
-    /// and the command is confirmed.
+    /// and the command is cleared; the state stays with the screen that called AddToDeck.
     /// </summary>
     public void AddToDeck(CardBase card)
     {
-        if (ActionManager.Instance.GetCurrentCommand() is NextCardAddToDeckIsAddToHandCommand command)
+        if (ActionManager.Instance.GetCurrentCommand() is NextCardAddToDeckIsAddToHandCommand)
         {
             CardUI cardUI = Instantiate(cardUIPrefab, deckArea.position, Quaternion.identity, handArea).GetComponent<CardUI>();
             cardUI.Populate(card);
             cardUI.ShowFaceUp();
             handCards.Add(cardUI);
             cardUI.AddACardDirectToHandAnimation(GetHandSlot(handCards.Count - 1));
-            ActionManager.Instance.ConfirmCommandExecuted(command);
+            ActionManager.Instance.ClearAction();
         }
         else
         {
@@ -243,6 +243,8 @@ public class DeckManager : MonoBehaviour
 
     public void HideDeckUi()
     {
+        if (ActionManager.Instance.GetCurrentCommand() is DeleteCardFromDeck)
+            ActionManager.Instance.CancelCurrentAction();
         deckViewPanel.SetActive(false);
         GameManager.Instance.ChangeState(GameState.Idle);
     }

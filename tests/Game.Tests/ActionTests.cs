@@ -81,7 +81,9 @@ public class ActionTests : GameTest
         EndTurn();
         SkipChoice();
         Assert.Equal(tiles, MapManager.Instance.graph.Count);
+        int tokens = AdvisorsManager.Instance.advisorTokens;
         EndTurn();
+        Assert.Equal(tokens, AdvisorsManager.Instance.advisorTokens);
         SkipChoice();
         Assert.Equal(tiles + 3, MapManager.Instance.graph.Count);
     }
@@ -89,6 +91,15 @@ public class ActionTests : GameTest
     [Fact]
     public void TheAdvisorsActOnTheDeckAndTheGold()
     {
+        // Closed without a pick, the deletion is cancelled: the deck view then only shows.
+        Advise("Destroy a card");
+        Click("Canvas/DeckView/Close");
+        int owned = Deck.GetAllCards(false, true).Count;
+        Click("Canvas/Deck");
+        Click(At("Canvas/DeckView/Cards").transform.GetChild(0).gameObject);
+        Assert.Equal(owned, Deck.GetAllCards(false, true).Count);
+        Click("Canvas/DeckView/Close");
+
         Advise("Destroy a card");
         Assert.Equal(GameState.ViewDeck, GameManager.Instance.gameState);
         var burnt = At("Canvas/DeckView/Cards").transform.GetChild(0).GetComponent<CardUI>();
@@ -121,7 +132,9 @@ public class ActionTests : GameTest
     public void TheActionCardsSwitchTilesAndSendTheNextCardToTheHand()
     {
         var cards = Deck.deckCards.OfType<CardAction>().ToList();
-        Click(Draw(cards.First(c => c.GetName() == "Switch Tiles")).gameObject);
+        var switchTiles = Draw(cards.First(c => c.GetName() == "Switch Tiles"));
+        Click(switchTiles.gameObject);
+        Assert.DoesNotContain(switchTiles, Deck.handCards);
         ClickTile(1, 0);
         ClickTile(2, 0);
         Assert.Equal(TileType.Water, Node(2, 0).tileType);

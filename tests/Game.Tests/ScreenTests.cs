@@ -34,6 +34,8 @@ public class ScreenTests : GameTest
     [Fact]
     public void TheMerchantSellsForGoldAndRerollsForTen()
     {
+        // Next Card To Hand, then the shop: the first card bought goes to the hand, the shop stays.
+        Click(Draw(Deck.deckCards.OfType<CardAction>().First(c => c.GetName() == "Next Card To Hand")).gameObject);
         Advise("Trade");
         var shop = At("Canvas/Merchant/Shop/ShopCards").transform;
         var offer = shop.GetChild(0).GetComponent<CardUI>();
@@ -41,17 +43,24 @@ public class ScreenTests : GameTest
         Assert.Equal($"Buy ({price})", TextAt("Canvas/Merchant/Shop/ShopCards/ShopCard(Clone)/Buy/Text"));
 
         Click(offer.GetComponent<CardUIBuyButton>().buyButton);
-        Assert.DoesNotContain(offer.Card, Deck.deckCards);
+        Assert.DoesNotContain(Deck.handCards, c => c.Card == offer.Card);
         Assert.Equal(5, shop.childCount);
 
         GameManager.Instance.Gold = 100;
         Click(offer.GetComponent<CardUIBuyButton>().buyButton);
-        Assert.Contains(offer.Card, Deck.deckCards);
+        Assert.Contains(Deck.handCards, c => c.Card == offer.Card);
+        Assert.Equal(GameState.MerchantUI, GameManager.Instance.gameState);
         Assert.Equal(100 - price, GameManager.Instance.Gold);
         Assert.Equal(4, shop.childCount);
 
+        offer = shop.GetChild(0).GetComponent<CardUI>();
+        GameManager.Instance.Gold = 100;
+        Click(offer.GetComponent<CardUIBuyButton>().buyButton);
+        Assert.Contains(offer.Card, Deck.deckCards);
+        Assert.Equal(3, shop.childCount);
+
         Click("Canvas/Merchant/Shop/Reroll");
-        Assert.Equal(90 - price, GameManager.Instance.Gold);
+        Assert.Equal(90 - offer.Card.GetBuildingData().outputResources.Sum(r => r.goldGain), GameManager.Instance.Gold);
         Assert.Equal(5, shop.childCount);
         GameManager.Instance.Gold = 9;
         Click("Canvas/Merchant/Shop/Reroll");
