@@ -92,10 +92,14 @@ public class ActionButtonUi : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     private void OnEnable()
     {
         RefreshUI();
-        // Subscriptions are added on every enable and never removed here, so re-enabling the
-        // object adds duplicate handlers.
         ActionManager.Instance.OnCommandExecuted  += HandleExecuted;
         ActionManager.Instance.OnCommandCancelled += HandleCancelled;
+    }
+
+    private void OnDisable()
+    {
+        ActionManager.Instance.OnCommandExecuted  -= HandleExecuted;
+        ActionManager.Instance.OnCommandCancelled -= HandleCancelled;
     }
 
     private void HandleExecuted(ICommand executed)

@@ -121,22 +121,22 @@ public class ActionManager : MonoBehaviour
     {
         bool done = false;
         System.Action<ICommand> handler = null;
-        // The handler removes itself once the matching command confirms, so a handler is never
-        // left behind after completion.
+        // The handler removes itself once the matching command confirms or is cancelled, so a
+        // handler is never left behind and the wait always ends.
         handler = executed =>
         {
             if (executed == cmd)
             {
                 done = true;
                 OnCommandExecuted -= handler;
+                OnCommandCancelled -= handler;
             }
         };
         OnCommandExecuted += handler;
+        OnCommandCancelled += handler;
 
         RunInstantCommand(cmd, autoConfirm: false);
 
-        // If the command is cancelled instead, OnCommandExecuted never fires and this wait never
-        // ends.
         yield return new WaitUntil(() => done);
     }
     #endregion

@@ -157,10 +157,6 @@ public class AdvisorsManager : MonoBehaviour
         advisorTextAfterActionBG.gameObject.SetActive(false);
     }
     
-    /// <summary>
-    /// HideAdvisorText is subscribed here but not removed in OnDisable, so each re-enable adds
-    /// another handler.
-    /// </summary>
     private void OnEnable()
     {
         AdvisorBehavior.ClosePanel += ClosePanel;
@@ -170,6 +166,7 @@ public class AdvisorsManager : MonoBehaviour
     private void OnDisable()
     {
         AdvisorBehavior.ClosePanel -= ClosePanel;
+        HideAdvisorText -= AdvisorTextAfterActionHide;
     }
     
     /// <summary>

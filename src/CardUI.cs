@@ -141,7 +141,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
     }
 
     /// <summary>
-    /// originalY is never assigned here, so this moves the card to y = 0.
+    /// Moves the card back to the height of its hand slot, stored when it was sent to the hand.
     /// </summary>
     public void ResetYPosition()
     {
@@ -372,6 +372,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
 
     public void DrawCardAnimation(Vector3 scaleUpPosition,Vector3 handArea)
     {
+        originalY = handArea.y;
         Sequence sequence = DOTween.Sequence();
 
         sequence.Append(transform.DOMove(scaleUpPosition, moveDuration).SetEase(Ease.OutCubic));
@@ -463,11 +464,14 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         yield return transform.DOLocalRotate(new Vector3(0f, 90f, 0f), half).SetEase(Ease.InOutSine).WaitForCompletion();
 
         ShowFaceUp();
+        // ShowFaceUp resets the rotation, so the card is set edge-on again for the second turn.
+        transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
         yield return transform.DOLocalRotate(new Vector3(0f, 0f, 0f), half).SetEase(Ease.InOutSine).WaitForCompletion();
     }
 
     public void AddACardDirectToHandAnimation(Vector3 pointB)
     {
+        originalY = pointB.y;
         Sequence sequence = DOTween.Sequence();
 
         sequence.Append(transform.DOMove(pointB, moveDuration).SetEase(Ease.OutCubic));

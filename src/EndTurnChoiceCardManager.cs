@@ -204,7 +204,8 @@ public class EndTurnChoiceCardManager : MonoBehaviour
     
     public void UpdateOKButtonState()
     {
-        OKButton.interactable = skipButtonSelected || cardSelected != null;
+        // Skip is off only while a choice resolves, and a card clicked then must not turn OK back on.
+        OKButton.interactable = SkipButton.interactable && (skipButtonSelected || cardSelected != null);
     }
 
     /// <summary>

@@ -11,26 +11,25 @@ public class GameAnalyticsManager : MonoBehaviour
 
     void Awake()
     {
-        // Unlike the other singletons, this one does not return after Destroy, so the SDK calls
-        // below still run on the duplicate.
         if (Instance != null && Instance != this)
+        {
             Destroy(gameObject);
-        else
-            Instance = this;
+            return;
+        }
+        Instance = this;
         GameAnalytics.SetBuildAllPlatforms(Application.version);
         GameAnalytics.Initialize();
     }
 
     private void Start()
     {
-        sessionStartTime = Time.time;
+        sessionStartTime = Time.realtimeSinceStartup;
     }
 
     void OnApplicationQuit()
     {
-        // Time.time counts scaled time from startup, so pauses that change timeScale shorten the
-        // reported length.
-        float sessionDuration = Time.time - sessionStartTime;
+        // Real time, so pauses that change timeScale still count in the reported length.
+        float sessionDuration = Time.realtimeSinceStartup - sessionStartTime;
         GameAnalytics.NewDesignEvent("session_length", sessionDuration);
     }
 }

@@ -49,10 +49,8 @@ public class GoldUI : MonoBehaviour
 
         // A running fill animation is stopped so two coroutines never fight over fillAmount.
         StopAllCoroutines();
-        // StartCoroutine fails on an inactive object; the text has already been updated at this
-        // point.
-        if (!isActiveAndEnabled) return;
-        StartCoroutine(AnimateGoldBar(newGold / denom));
+        // StartCoroutine fails on an inactive object, so the bar animation alone is skipped there.
+        if (isActiveAndEnabled) StartCoroutine(AnimateGoldBar(newGold / denom));
 
 
         // The markers are evaluated even when the bar animation is skipped.
@@ -170,7 +168,7 @@ public class GoldUI : MonoBehaviour
     }
     void OnDestroy()
     {
-        // Only the gold event is unsubscribed; OnTaxesChanged still points at this object.
         GameManager.Instance.OnGoldChanged -= UpdateGoldUI;
+        TurnManager.Instance.OnTaxesChanged -= UpdateTaxesUI;
     }
 }

@@ -126,6 +126,11 @@ namespace UnityEngine
         public static float time { get; internal set; }
 
         public static float deltaTime { get; internal set; }
+
+        private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>Wall-clock seconds since the stand-in started, apart from the frames' Time.time.</summary>
+        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }
 
     public static class Input

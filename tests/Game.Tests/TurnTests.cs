@@ -43,10 +43,19 @@ public class TurnTests : GameTest
     {
         int owned = Deck.GetAllCards(false, true).Count;
         EndTurn();
-        var newCard = At("Canvas/EndTurnChoice/EndTurnChoicePanel/NewCards").transform.GetChild(0).GetComponent<CardUI>();
+        var newCard = At("Canvas/EndTurnChoice/EndTurnChoicePanel/NewCards").transform.GetChild(1).GetComponent<CardUI>();
         Assert.False(At("Canvas/EndTurnChoice/EndTurnChoicePanel/OK").GetComponent<UnityEngine.UI.Button>().interactable);
         Click(newCard.gameObject);
-        Click("Canvas/EndTurnChoice/EndTurnChoicePanel/OK");
+        // The face-down pick flips: once face up, it still turns from edge-on back to the front.
+        Player.Click(At("Canvas/EndTurnChoice/EndTurnChoicePanel/OK"));
+        float turned = 0f;
+        for (int frame = 0; frame < 15; frame++)
+        {
+            Player.Step();
+            if (newCard.State == VisualState.FaceUp) turned = Mathf.Max(turned, newCard.transform.localRotation.eulerAngles.y);
+        }
+        Assert.InRange(turned, 30f, 90f);
+        Player.Settle();
         Assert.Contains(newCard.Card, Deck.GetAllCards(false, true));
         Assert.Equal(owned + 1, Deck.GetAllCards(false, true).Count);
 
