@@ -14,8 +14,7 @@ public class CardBuildingHouse : CardBase
     #region Getters
     public override Color GetBackgroundColor()
     {
-        // Same values as Constants.COLOR_HOUSE_BUILDING.
-        return new Color(0.992f, 0.847f, 0.553f, 1f);
+        return Constants.COLOR_HOUSE_BUILDING;
     }
 
     public override string GetName()

@@ -159,9 +159,8 @@ public class GoldUI : MonoBehaviour
 
 
             var ui = go.GetComponent<MilestoneMarkerUI>();
-            float absoluteRequirement = taxes * pct[i];
             // The label rounds the fraction to a whole percent, so 0.5 becomes "50%".
-            ui.Init(absoluteRequirement, $"{Mathf.RoundToInt(pct[i] * 100f)}%");
+            ui.Init(targetGold, $"{Mathf.RoundToInt(pct[i] * 100f)}%");
 
             _spawnedMilestones.Add(ui);
         }
