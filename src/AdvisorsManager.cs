@@ -80,7 +80,7 @@ public class AdvisorsManager : MonoBehaviour
     }
     [Header("Tokens")]
     public int advisorTokens;
-    public TMPro.TextMeshProUGUI advisorTokensText;
+    public TextMeshProUGUI advisorTokensText;
     
     public Button buttonAdvisor;
 

@@ -148,17 +148,17 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         transform.position = new Vector3(transform.position.x, originalY, transform.position.z);
     }
 
-    public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+    public void OnPointerClick(PointerEventData eventData)
     {
         // Prevent selecting cards in hand during EndTurnUI
         if (GameManager.Instance.gameState == GameState.EndTurnUI && transform.IsChildOf(DeckManager.Instance.handArea))
             return;
 
-        if (eventData.button == UnityEngine.EventSystems.PointerEventData.InputButton.Left)
+        if (eventData.button == PointerEventData.InputButton.Left)
         {
             LeftClick();
         }
-        else if (eventData.button == UnityEngine.EventSystems.PointerEventData.InputButton.Right)
+        else if (eventData.button == PointerEventData.InputButton.Right)
         {
             RightClick();
         }
@@ -197,7 +197,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         
     }
 
-    public void OnPointerEnter(UnityEngine.EventSystems.PointerEventData eventData)
+    public void OnPointerEnter(PointerEventData eventData)
     {
         // Hover feedback only applies in Idle, EndTurnUI and BeginYearUI; other states ignore the
         // pointer.
@@ -221,7 +221,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         }
     }
 
-    public void OnPointerExit(UnityEngine.EventSystems.PointerEventData eventData)
+    public void OnPointerExit(PointerEventData eventData)
     {
         if (GameManager.Instance.gameState != GameState.Idle && GameManager.Instance.gameState != GameState.EndTurnUI &&
             GameManager.Instance.gameState != GameState.BeginYearUI)

@@ -157,8 +157,8 @@ public class EndTurnChoiceCardManager : MonoBehaviour
             
         GameRng.Shuffle(allCards);
 
-        UnityEngine.Debug.Log("GenerateDestroyCardList");
-        UnityEngine.Debug.Log(allCards.Count);
+        Debug.Log("GenerateDestroyCardList");
+        Debug.Log(allCards.Count);
         int count = 3;
         for (int i = 0; i < count && i < allCards.Count; i++)
         {
@@ -284,7 +284,7 @@ public class EndTurnChoiceCardManager : MonoBehaviour
         {
             if (DeckManager.Instance.deckCards.Contains(ui.Card))
             {
-                var clone = UnityEngine.Object.Instantiate(
+                var clone = Instantiate(
                     cardUIPrefab,
                     DeckManager.Instance.deckArea.position,
                     Quaternion.identity,
@@ -297,7 +297,7 @@ public class EndTurnChoiceCardManager : MonoBehaviour
             }
             else if (DeckManager.Instance.discardedCards.Contains(ui.Card))
             {
-                var clone = UnityEngine.Object.Instantiate(
+                var clone = Instantiate(
                     cardUIPrefab,
                     DeckManager.Instance.discardArea.position,
                     Quaternion.identity,
@@ -320,7 +320,7 @@ public class EndTurnChoiceCardManager : MonoBehaviour
         if (inHand != null)
         {
             DeckManager.Instance.handCards.Remove(inHand);
-            UnityEngine.Object.Destroy(inHand.gameObject);
+            Destroy(inHand.gameObject);
             DeckManager.Instance.RefreshandCardsPosition();
         }
         
@@ -335,7 +335,7 @@ public class EndTurnChoiceCardManager : MonoBehaviour
         // Only temporary clones are destroyed here; a card from the hand was already destroyed
         // above.
         if (isTempClone && targetCardUI != null)
-            UnityEngine.Object.Destroy(targetCardUI.gameObject);
+            Destroy(targetCardUI.gameObject);
         
         // Set before the fade, so ShowAndWait resumes while the panel is still fading out.
         choiceMade = true;
