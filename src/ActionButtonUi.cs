@@ -283,7 +283,7 @@ public class ActionButtonUi : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (!string.IsNullOrEmpty(textOnHover) && textOnHover != "")
+        if (!string.IsNullOrEmpty(textOnHover))
             SimpleTooltipManager.Instance.ShowTooltip(textOnHover);
     }
 

@@ -66,7 +66,7 @@ public class AdvisorQuickPanel : MonoBehaviour,IPointerEnterHandler,IPointerExit
     {
         string tooltip = $"<b>{advisorData.advisorName}</b>\n";
         tooltip += $"Available : {(advisorData.isAvailableThisTurn ? "Yes" : "No")}\n";
-        tooltip += $"Available on next turn : {advisorData.prediction.ToString()}\n";
+        tooltip += $"Available on next turn : {advisorData.prediction}\n";
         foreach (AdvisorData.AdvisorAction action in advisorData.actions)
         {
             tooltip += $"{action.tooltipText}\n";

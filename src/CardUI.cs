@@ -229,8 +229,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
             return;
         }
 
-        VisualState s = state;
-        if (s == VisualState.FaceUp || s == VisualState.FaceDownSelectable)
+        if (state == VisualState.FaceUp || state == VisualState.FaceDownSelectable)
         {
             // A card selected on the end-turn screen keeps its enlarged scale when the pointer
             // leaves.
