@@ -15,9 +15,9 @@ public class CardUIBuyButton : MonoBehaviour
         price = 0;
         // Price is the sum of goldGain over all output resources, so outputs of 2 and 3 give a
         // price of 5.
-        foreach(var resources in cardUI.Card.GetBuildingData().outputResources)
+        foreach(var resource in cardUI.Card.GetBuildingData().outputResources)
         {
-            price += resources.goldGain;
+            price += resource.goldGain;
         }
         buyButton.GetComponentInChildren<TextMeshProUGUI>().text = $"Buy ({price})";
     }
